@@ -75,7 +75,7 @@ namespace MdxWpfInteroperability.Example
         public void Render2dText(string text, int x, int y, float fontSize, Color color, Microsoft.DirectX.Direct3D.Device device)
         {
             var systemFont = new System.Drawing.Font("Arial", fontSize, System.Drawing.FontStyle.Regular);
-            // The font is created and disposed on every call.
+            // Both fonts are created and disposed on every call.
             var font = new Microsoft.DirectX.Direct3D.Font(this.mdxHost.D3dDevice, systemFont);
             // Draw a text string.
             device.BeginScene();
@@ -83,6 +83,7 @@ namespace MdxWpfInteroperability.Example
                 new System.Drawing.Point(x, y), System.Drawing.Color.FromArgb(ColorToInt(color)));
             device.EndScene();
             font.Dispose();
+            systemFont.Dispose();
         }
 
         private int ColorToInt(Color color)
