@@ -92,13 +92,15 @@ namespace MdxWpfInteroperability.Example
                 coneGeometry.Positions.Add(new System.Windows.Media.Media3D.Point3D(x, -cone.Height / 2, y));
                 coneGeometry.Normals.Add(new System.Windows.Media.Media3D.Vector3D(0, -1, 0));
 
-                // Part 0 only places the first rim pair; from part 1 on, side vertex 2*part joins
-                // the apex (0) and base vertex 2*part+1 joins the base centre (1).
-                if (part > 0)  //bulid two triangles
+                // Part 0 only places the first rim pair; from part 1 on, the apex (0) joins the side
+                // vertices of this part and the previous one, and the base centre (1) their base
+                // vertices.
+                if (part > 0)  //build two triangles
                 {
                     coneGeometry.TriangleIndices.Add(0);
-                    // (part + 1) * 2 addresses the side vertex of the previous part, since part p
-                    // stores its pair at indices 2p and 2p+1.
+                    // Part p stores its pair at indices 2p+2 and 2p+3, after the apex and the base
+                    // centre, so (part + 1) * 2 is this part's side vertex and part * 2 the previous
+                    // part's.
                     coneGeometry.TriangleIndices.Add((part + 1) * 2);
                     coneGeometry.TriangleIndices.Add(part * 2);
                     coneGeometry.TriangleIndices.Add(1);
@@ -107,22 +109,22 @@ namespace MdxWpfInteroperability.Example
                 }
             }
 
-            var coneVisual = new System.Windows.Media.Media3D.GeometryModel3D(coneGeometry, coneMaterial);
+            var coneModel = new System.Windows.Media.Media3D.GeometryModel3D(coneGeometry, coneMaterial);
 
             #endregion
 
             // Order matters: rotate about X, then about Z, then move to the cone's grid position,
             // so the cone spins in place rather than around the origin.
-            var group1 = new System.Windows.Media.Media3D.Transform3DGroup();
-            group1.Children.Add(new System.Windows.Media.Media3D.RotateTransform3D(
+            var transformGroup = new System.Windows.Media.Media3D.Transform3DGroup();
+            transformGroup.Children.Add(new System.Windows.Media.Media3D.RotateTransform3D(
                 new System.Windows.Media.Media3D.AxisAngleRotation3D(new System.Windows.Media.Media3D.Vector3D(1, 0, 0), cone.RotationX)));
-            group1.Children.Add(new System.Windows.Media.Media3D.RotateTransform3D(
+            transformGroup.Children.Add(new System.Windows.Media.Media3D.RotateTransform3D(
                 new System.Windows.Media.Media3D.AxisAngleRotation3D(new System.Windows.Media.Media3D.Vector3D(0, 0, 1), cone.RotationZ)));
-            group1.Children.Add(new System.Windows.Media.Media3D.TranslateTransform3D(cone.CenterPosition.X, cone.CenterPosition.Y, cone.CenterPosition.Z));
+            transformGroup.Children.Add(new System.Windows.Media.Media3D.TranslateTransform3D(cone.CenterPosition.X, cone.CenterPosition.Y, cone.CenterPosition.Z));
 
             var coneVisual3d = new System.Windows.Media.Media3D.ModelVisual3D() {
-                Content = coneVisual,
-                Transform = group1
+                Content = coneModel,
+                Transform = transformGroup
             };
 
             viewport3d.Children.Add(coneVisual3d);

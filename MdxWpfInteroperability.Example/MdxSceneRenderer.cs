@@ -13,7 +13,7 @@ namespace MdxWpfInteroperability.Example
         {
             if (scene == null || mdxHost == null)
                 return;
-             mdxHost.BeginDrawing();
+            mdxHost.BeginDrawing();
             
             var device = mdxHost.D3dDevice;
             device.RenderState.ZBufferEnable = true;
@@ -45,7 +45,7 @@ namespace MdxWpfInteroperability.Example
 
         private static void MdxRenderCone(ConeData cone, Device device)
         {
-            var hei = (float)cone.Height;
+            var height = (float)cone.Height;
             var radius = (float)cone.BaseRadius;
             var color = System.Drawing.Color.FromArgb(ColorToInt(cone.MaterialColor));
             var material = new Microsoft.DirectX.Direct3D.Material();
@@ -64,16 +64,16 @@ namespace MdxWpfInteroperability.Example
             var angle = 2 * Math.PI / divisions; // elementary angle
 
             // generate top point of the cone
-            sideVertices[0].Position = new Microsoft.DirectX.Vector3(0, hei / 2, 0);
+            sideVertices[0].Position = new Microsoft.DirectX.Vector3(0, height / 2, 0);
             sideVertices[0].Normal = new Microsoft.DirectX.Vector3(0, 1, 0);
 
             // generate center point of the base
-            baseVertices[0].Position = new Microsoft.DirectX.Vector3(0, -hei / 2, 0);
+            baseVertices[0].Position = new Microsoft.DirectX.Vector3(0, -height / 2, 0);
             baseVertices[0].Normal = new Microsoft.DirectX.Vector3(0, -1, 0);
 
             // Same side-normal Y component as the WPF renderer.
-            float k = (float)(Math.Sin(Math.PI - Math.Atan(hei / radius) * 2)
-                            * Math.Sqrt(hei * hei + radius * radius));
+            float k = (float)(Math.Sin(Math.PI - Math.Atan(height / radius) * 2)
+                            * Math.Sqrt(height * height + radius * radius));
 
             // generate cone bottom surface surround
             for (int part = 0; part <= divisions; part++)
@@ -84,12 +84,12 @@ namespace MdxWpfInteroperability.Example
 
                 // Side vertices are stored in reverse order so the side fan winds the opposite way
                 // to the base fan and both face outward under culling.
-                sideVertices[divisions + 1 - part].Position = new Microsoft.DirectX.Vector3(x, -hei / 2, y);
+                sideVertices[divisions + 1 - part].Position = new Microsoft.DirectX.Vector3(x, -height / 2, y);
                 var normalVector = new Microsoft.DirectX.Vector3(x, k, y);
                 normalVector = Microsoft.DirectX.Vector3.Normalize(normalVector);
                 sideVertices[divisions + 1 - part].Normal = normalVector;
 
-                baseVertices[part + 1].Position = new Microsoft.DirectX.Vector3(x, -hei / 2, y);
+                baseVertices[part + 1].Position = new Microsoft.DirectX.Vector3(x, -height / 2, y);
                 baseVertices[part + 1].Normal = new Microsoft.DirectX.Vector3(0, -1, 0);
             }
 

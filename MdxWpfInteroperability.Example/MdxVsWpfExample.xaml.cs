@@ -111,7 +111,7 @@ namespace MdxWpfInteroperability.Example
             lock (_scene)
             {
                 _scene.Cones.Clear();
-                #region Build 36 cones
+                #region Build rows x cols cones
 
                 // define some materials
                 var materials = new System.Windows.Media.Color[]
@@ -138,14 +138,14 @@ namespace MdxWpfInteroperability.Example
                     {
                         // Centres the grid on the origin: 6 columns give offsets -2.5 to 2.5
                         // spacings, that is -1000 to 1000.
-                        var y = ((cols - 1) / -2.0 + c) * spaceWidth;
+                        var x = ((cols - 1) / -2.0 + c) * spaceWidth;
 
-                        var x = ((rows - 1) / -2.0 + r) * spaceWidth;
+                        var y = ((rows - 1) / -2.0 + r) * spaceWidth;
 
                         _scene.Cones.Add(new ConeData() {
                             Height = height,
                             BaseRadius = baseRadius,
-                            CenterPosition = new Point3D(y, x, 0),
+                            CenterPosition = new Point3D(x, y, 0),
                             MaterialColor = materials[k % materials.Length]
                         });
                     }
@@ -168,10 +168,9 @@ namespace MdxWpfInteroperability.Example
 
         private void UpdateScene()
         {
-            var now = System.DateTime.Now;
             // Seeded from the current millisecond, so calls in the same millisecond get the same
             // sequence.
-            var random = new Random(now.Millisecond);
+            var random = new Random(System.DateTime.Now.Millisecond);
             lock (_scene)
             {
                 foreach (var cone in this._scene.Cones)
