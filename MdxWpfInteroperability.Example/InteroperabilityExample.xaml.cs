@@ -76,7 +76,7 @@ namespace MdxWpfInteroperability.Example
         {
             var systemFont = new System.Drawing.Font("Arial", fontSize, System.Drawing.FontStyle.Regular);
             // Both fonts are created and disposed on every call.
-            var font = new Microsoft.DirectX.Direct3D.Font(this.mdxHost.D3dDevice, systemFont);
+            var font = new Microsoft.DirectX.Direct3D.Font(device, systemFont);
             // Draw a text string.
             device.BeginScene();
             font.DrawText(null, text,
